@@ -990,7 +990,8 @@ namespace NXLoginW
 				cname = "Name";
 			}
 			var help = xmldoc.LookupSettingsProperty (cname);
-			Help.ShowPopup (control, help, hlpevent.MousePos);
+			// Help.ShowPopup does nothing under Mono, so the form's tooltip shows the help text.
+			toolTip1.Show (help, control, control.PointToClient (hlpevent.MousePos), 15000);
 		}
 
 		/// <summary>
