@@ -29,6 +29,7 @@ namespace NXLoginW {
             this.errorText.ReadOnly = true;
             this.errorText.ScrollBars = System.Windows.Forms.ScrollBars.Both;
             this.errorText.Size = new System.Drawing.Size(450, 150);
+            this.errorText.TabIndex = 2;
             this.errorText.Text = conn.ConnectionError == null ? "" : conn.ConnectionError.Message;
             this.traceLabel.AutoSize = true;
             this.traceLabel.Location = new System.Drawing.Point(12, 190);
@@ -37,13 +38,14 @@ namespace NXLoginW {
             this.reconnectBtn.DialogResult = System.Windows.Forms.DialogResult.Retry;
             this.reconnectBtn.Location = new System.Drawing.Point(309, 215);
             this.reconnectBtn.Size = new System.Drawing.Size(75, 23);
+            this.reconnectBtn.TabIndex = 1;
             this.reconnectBtn.Text = "&Reconnect";
             this.closeBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.closeBtn.Location = new System.Drawing.Point(390, 215);
             this.closeBtn.Size = new System.Drawing.Size(75, 23);
+            this.closeBtn.TabIndex = 0;
             this.closeBtn.Text = "&Close";
             this.AcceptButton = this.closeBtn;
-            this.ActiveControl = this.closeBtn;
             this.CancelButton = this.closeBtn;
             this.ClientSize = new System.Drawing.Size(477, 250);
             this.Controls.Add(this.messageLabel);

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using NXLoginCore;
+using NXLoginW;
+using Xunit;
+
+namespace NXLoginTests {
+    /// <summary>
+    /// Real NX sessions with the remote test host (stubs/remote-host).
+    /// </summary>
+    public class ConnectTests {
+        const string Session = "xdpyinfo | grep 'name of display'";
+
+        static string Profile(int display, string extra) {
+            return "Name=t\nRemoteHost=nxtest@nxremote\nNxDisplayNum=" + display + "\nRemoteXSessionCmd=" + Session + "\n" + extra;
+        }
+
+        static string Trace(int display) {
+            return File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".nx", "NXLogin-" + display + ".trace"));
+        }
+
+        static void PumpUntil(Func<bool> done) {
+            DateTime deadline = DateTime.Now.AddSeconds(60);
+            while(!done() && DateTime.Now < deadline) {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.True(done());
+        }
+
+        static Action<Form> Closed(string expected, string button) {
+            return f => {
+                Assert.IsType<ConnectionClosedForm>(f);
+                Assert.Contains(expected, TestEnv.Get<TextBox>(f, "errorText").Text);
+                Assert.EndsWith(".trace", TestEnv.Get<Label>(f, "traceLabel").Text);
+                TestEnv.Click(f, button);
+            };
+        }
+
+        [Fact]
+        public void ConnectInDefaultModeHidesTheWindowAndReconnects() {
+            TestEnv.OnUiThread(() => {
+                TestEnv.Profiles("t", Profile(60, ""));
+                using(ConnectionForm form = new ConnectionForm()) {
+                    form.Show();
+                    List<bool> visible = new List<bool>();
+                    form.VisibleChanged += (s, e) => visible.Add(form.Visible);
+                    TestEnv.Dialogs(() => {
+                        TestEnv.Click(form, "Connect");
+                        PumpUntil(() => form.Enabled);
+                    }, Closed("", "Reconnect"), Closed("", "Close"));
+                    Assert.Equal(new[] { false, true, false, true }, visible);
+                }
+                string trace = Trace(60);
+                Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d", trace);
+                Assert.Contains("-L 4060:localhost:4060", trace);
+                Assert.Contains("ssh: name of display:    :60", trace);
+                Assert.Contains("Connection setup finished.", trace);
+            });
+        }
+
+        [Fact]
+        public void ConnectWithAProfileFileUsesDirectModeOnAnotherXServer() {
+            TestEnv.OnUiThread(() => {
+                string display = Environment.GetEnvironmentVariable("DISPLAY").TrimStart(':');
+                TestEnv.Profiles("direct", Profile(61, "UseBuiltinX=False\nLocalX11DisplayNum=" + display + "\n" +
+                    "LocalCygwinPrefix=" + Path.Combine(TestEnv.Stubs, "cygwin") + "\n"));
+                DirectConnectionForm form = new DirectConnectionForm(Path.Combine(TestEnv.DataDir, "direct.nxlogin"));
+                TestEnv.Dialogs(() => {
+                    form.Show();
+                    PumpUntil(() => form.IsDisposed);
+                }, f => Assert.Same(form, f), Closed("", "Close"));
+                string trace = Trace(61);
+                Assert.DoesNotContain("-L ", trace);
+                Assert.Contains("nxproxy: Info: Connecting to remote host 'nxremote:4061'", trace);
+                Assert.Contains("nxproxy: Info: Forwarding X11 connections to display ':" + display + "'", trace);
+                Assert.Contains("ssh: name of display:    :61", trace);
+            });
+        }
+
+        [Fact]
+        public void PasswordIsAskedForAndAWrongOneShowsSshsReason() {
+            TestEnv.OnUiThread(() => {
+                ClientConnectionSettings settings = new ClientConnectionSettings();
+                settings.Load(Path.Combine(PathUtil.ProgramDirectory(), "default.nxlogin"));
+                settings.RemoteHost = "nxpass@nxremote";
+                settings.RemotePassword = true;
+                settings.NxDisplayNum = 62;
+                NXConnection conn = new NXConnection(settings, SessionTypes.Default, null);
+                bool acquired = true;
+                TestEnv.Dialogs(() => acquired = conn.AcquirePassword(), f => TestEnv.Click(f, "Cancel"));
+                Assert.False(acquired);
+                TestEnv.Dialogs(() => acquired = conn.AcquirePassword(), f => {
+                    TestEnv.Get<TextBox>(f, "password").Text = "wrong";
+                    TestEnv.Click(f, "OK");
+                });
+                Assert.True(acquired);
+                conn.Connect();
+                Assert.Contains("Permission denied", conn.ConnectionError.Message);
+                Assert.Contains("ssh exit code 255", conn.ConnectionError.Message);
+            });
+        }
+
+        [Fact]
+        public void RefusedHostAndStartupTimeoutEndInAnErrorAndTracesRotate() {
+            ClientConnectionSettings settings = new ClientConnectionSettings();
+            settings.Load(Path.Combine(PathUtil.ProgramDirectory(), "default.nxlogin"));
+            settings.NxDisplayNum = 63;
+            settings.RemoteHost = "nxtest@localhost";
+            NXConnection conn = new NXConnection(settings, SessionTypes.Default, null);
+            conn.Connect();
+            Assert.Contains("Connection refused", conn.ConnectionError.Message);
+
+            settings.RemoteHost = "nxtest@nxremote";
+            settings.RemoteNxAgentCmd = "sleep 20;";
+            settings.DisownSessionAfterSeconds = 2;
+            conn = new NXConnection(settings, SessionTypes.Default, null);
+            conn.Connect();
+            Assert.Contains("did not start within 2 second(s)", conn.ConnectionError.Message);
+            conn.Connect();
+            Assert.Contains("Connection refused", File.ReadAllText(conn.TraceFilename + ".1"));
+            Assert.Contains("sleep 20;", File.ReadAllText(conn.TraceFilename + ".0"));
+        }
+    }
+}
