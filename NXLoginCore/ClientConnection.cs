@@ -74,6 +74,8 @@ namespace NXLoginCore {
                 xserver = StartXServer(xauthority);
 
                 nxOptions = "nx/nx," + settings.NxLinkArgs + (remoteCookie == null ? "" : ",cookie=" + remoteCookie);
+                // The askpass script must outlive ssh's login, so the environment stays for the
+                // whole session.
                 using(SSHEnvironment env = new SSHEnvironment(settings, password)) {
                     string args = env.GetOpenSSHNXConnArgs(noStrictHostKeyChecking);
                     if(sessionType == SessionTypes.Default) {
@@ -81,16 +83,16 @@ namespace NXLoginCore {
                     }
                     ssh = Start(env.GetSSHBin(), args + " \"" + RemoteCommand(remoteCookie).Replace("\"", "\\\"") + "\"", "ssh",
                         line => { if(line.Contains(AgentWaitingMarker)) StartProxy(xauthority); });
-                }
 
-                DateTime deadline = DateTime.Now.AddSeconds(settings.DisownSessionAfterSeconds);
-                while(!sessionStarted && !ssh.WaitForExit(200)) {
-                    if(DateTime.Now > deadline) {
-                        throw new ClientConnectionException("The session did not start within " +
-                            settings.DisownSessionAfterSeconds + " second(s).");
+                    DateTime deadline = DateTime.Now.AddSeconds(settings.DisownSessionAfterSeconds);
+                    while(!sessionStarted && !ssh.WaitForExit(200)) {
+                        if(DateTime.Now > deadline) {
+                            throw new ClientConnectionException("The session did not start within " +
+                                settings.DisownSessionAfterSeconds + " second(s).");
+                        }
                     }
+                    ssh.WaitForExit();
                 }
-                ssh.WaitForExit();
                 if(!sessionStarted) {
                     throw new ClientConnectionException("The connection ended before the session started (ssh exit code " + ssh.ExitCode + ").");
                 }

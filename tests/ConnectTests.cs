@@ -82,25 +82,29 @@ namespace NXLoginTests {
         }
 
         [Fact]
-        public void PasswordIsAskedForAndAWrongOneShowsSshsReason() {
+        public void PasswordIsAskedForAndPassedToSshOrShowsSshsReason() {
             TestEnv.OnUiThread(() => {
-                ClientConnectionSettings settings = new ClientConnectionSettings();
-                settings.Load(Path.Combine(PathUtil.ProgramDirectory(), "default.nxlogin"));
+                ClientConnectionSettings settings = ConnectionSettings.GetDefaultConnectionSettings();
                 settings.RemoteHost = "nxpass@nxremote";
                 settings.RemotePassword = true;
                 settings.NxDisplayNum = 62;
+                settings.RemoteXSessionCmd = Session;
                 NXConnection conn = new NXConnection(settings, SessionTypes.Default, null);
                 bool acquired = true;
                 TestEnv.Dialogs(() => acquired = conn.AcquirePassword(), f => TestEnv.Click(f, "Cancel"));
                 Assert.False(acquired);
-                TestEnv.Dialogs(() => acquired = conn.AcquirePassword(), f => {
-                    TestEnv.Get<TextBox>(f, "password").Text = "wrong";
-                    TestEnv.Click(f, "OK");
-                });
-                Assert.True(acquired);
-                conn.Connect();
-                Assert.Contains("Permission denied", conn.ConnectionError.Message);
-                Assert.Contains("ssh exit code 255", conn.ConnectionError.Message);
+                foreach(string password in new[] { "wrong", "nxpass" }) {
+                    conn = new NXConnection(settings, SessionTypes.Default, null);
+                    TestEnv.Dialogs(() => acquired = conn.AcquirePassword(), f => {
+                        TestEnv.Get<TextBox>(f, "password").Text = password;
+                        TestEnv.Click(f, "OK");
+                    });
+                    Assert.True(acquired);
+                    conn.Connect();
+                }
+                Assert.Contains("Permission denied", File.ReadAllText(conn.TraceFilename + ".0"));
+                Assert.Null(conn.ConnectionError);
+                Assert.Contains("ssh: name of display:    :62", Trace(62));
             });
         }
 
@@ -123,6 +127,48 @@ namespace NXLoginTests {
             conn.Connect();
             Assert.Contains("Connection refused", File.ReadAllText(conn.TraceFilename + ".1"));
             Assert.Contains("sleep 20;", File.ReadAllText(conn.TraceFilename + ".0"));
+        }
+
+        [Fact]
+        public void LocalDisplayDefaultsToTheNxDisplayAndTheEnvironmentIsRestored() {
+            ClientConnectionSettings s = new ClientConnectionSettings { NxDisplayNum = 57 };
+            PathUtil p = new PathUtil("/base", s);
+            string path = Environment.GetEnvironmentVariable("PATH");
+            string display = Environment.GetEnvironmentVariable("DISPLAY");
+            p.InitEnvironmentForCygwinUtils(true);
+            Assert.Equal(":57", Environment.GetEnvironmentVariable("DISPLAY"));
+            Assert.StartsWith("/base/cygwin/bin", Environment.GetEnvironmentVariable("PATH"));
+            p.SwapEnvVars();
+            Assert.Equal(path, Environment.GetEnvironmentVariable("PATH"));
+            Assert.Equal(display, Environment.GetEnvironmentVariable("DISPLAY"));
+
+            s.LocalX11DisplayNum = 3;
+            s.UseLocalX11HostDisplayNotation = true;
+            p.InitEnvironmentForCygwinUtils(true);
+            Assert.Equal("localhost:3", Environment.GetEnvironmentVariable("DISPLAY"));
+            p.SwapEnvVars();
+            p.InitEnvironmentForCygwinUtils(false);
+            Assert.Equal(display, Environment.GetEnvironmentVariable("DISPLAY"));
+            p.SwapEnvVars();
+            Assert.Equal(path, Environment.GetEnvironmentVariable("PATH"));
+        }
+
+        [Fact]
+        public void SshArgumentsFollowTheProfileAndThePasswordGoesThroughAskpass() {
+            ClientConnectionSettings s = new ClientConnectionSettings { RemoteHost = "u@h" };
+            string askpass;
+            using(SSHEnvironment env = new SSHEnvironment(s, "se'cr et")) {
+                Assert.Equal("-o StrictHostKeyChecking=yes -x u@h", env.GetOpenSSHNXConnArgs(false));
+                s.EnableTraditionalSSHXForwarding = true;
+                Assert.Equal("-o StrictHostKeyChecking=ask -X u@h", env.GetOpenSSHNXConnArgs(true));
+                Assert.Equal("force", Environment.GetEnvironmentVariable("SSH_ASKPASS_REQUIRE"));
+                askpass = Environment.GetEnvironmentVariable("SSH_ASKPASS");
+                System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(askpass, "Password:") {
+                    UseShellExecute = false, RedirectStandardOutput = true });
+                Assert.Equal("se'cr et\n", p.StandardOutput.ReadToEnd());
+            }
+            Assert.Null(Environment.GetEnvironmentVariable("SSH_ASKPASS"));
+            Assert.False(File.Exists(askpass));
         }
     }
 }
