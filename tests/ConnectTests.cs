@@ -84,7 +84,7 @@ namespace NXLoginTests {
         [Fact]
         public void PasswordIsAskedForAndPassedToSshOrShowsSshsReason() {
             TestEnv.OnUiThread(() => {
-                ClientConnectionSettings settings = ConnectionSettings.GetDefaultConnectionSettings();
+                ClientConnectionSettings settings = TestEnv.SiteDefaults();
                 settings.RemoteHost = "nxpass@nxremote";
                 settings.RemotePassword = true;
                 settings.NxDisplayNum = 62;
@@ -110,8 +110,7 @@ namespace NXLoginTests {
 
         [Fact]
         public void RefusedHostAndStartupTimeoutEndInAnErrorAndTracesRotate() {
-            ClientConnectionSettings settings = new ClientConnectionSettings();
-            settings.Load(Path.Combine(PathUtil.ProgramDirectory(), "default.nxlogin"));
+            ClientConnectionSettings settings = TestEnv.SiteDefaults();
             settings.NxDisplayNum = 63;
             settings.RemoteHost = "nxtest@localhost";
             NXConnection conn = new NXConnection(settings, SessionTypes.Default, null);

@@ -69,6 +69,13 @@ namespace NXLoginTests {
         }
 
         /// <summary>
+        /// A new profile's settings: the site defaults, as the program starts from.
+        /// </summary>
+        public static ClientConnectionSettings SiteDefaults() {
+            return NXLoginW.ConnectionSettings.GetDefaultConnectionSettings();
+        }
+
+        /// <summary>
         /// An empty data directory holding the given profiles (name, file text).
         /// </summary>
         public static void Profiles(params string[] nameAndText) {
