@@ -157,17 +157,24 @@ namespace NXLoginCore {
                 }
                 string host = settings.RemoteHost.Substring(settings.RemoteHost.IndexOf('@') + 1);
                 string optionsFile = Path.Combine(GetLocalNxProxyOptionsPath(), "options-" + settings.NxDisplayNum);
-                File.WriteAllText(optionsFile, nxOptions + ",connect=" +
-                    (sessionType == SessionTypes.Direct ? host : "localhost") + ":" + settings.NxDisplayNum);
-                proxy = Start(pathUtil.CygwinBin("nxproxy.exe"), "-S nx/nx,options=" + optionsFile + ":" + settings.NxDisplayNum, "nxproxy",
-                    line => {
-                        if(!sessionStarted && line.Contains(SessionStartedMarker)) {
-                            sessionStarted = true;
-                            if(SetupFinishedDelegate != null) {
-                                SetupFinishedDelegate();
+                // This runs on ssh's output thread, where an exception would end the program.
+                try {
+                    File.WriteAllText(optionsFile, nxOptions + ",connect=" +
+                        (sessionType == SessionTypes.Direct ? host : "localhost") + ":" + settings.NxDisplayNum);
+                    proxy = Start(pathUtil.CygwinBin("nxproxy.exe"), "-S nx/nx,options=" + optionsFile + ":" + settings.NxDisplayNum, "nxproxy",
+                        line => {
+                            if(!sessionStarted && line.Contains(SessionStartedMarker)) {
+                                sessionStarted = true;
+                                if(SetupFinishedDelegate != null) {
+                                    SetupFinishedDelegate();
+                                }
                             }
-                        }
-                    }, xauthority);
+                        }, xauthority);
+                } catch(Exception e) {
+                    lock(errors) {
+                        errors.Add("Error: cannot start nxproxy: " + e.Message);
+                    }
+                }
             }
         }
 
