@@ -53,7 +53,10 @@ namespace NXLoginCore {
             }
         }
 
-        void SetEnv(string name, string value) {
+        /// <summary>
+        /// Sets an environment variable, saving its value for SwapEnvVars.
+        /// </summary>
+        internal void SetEnv(string name, string value) {
             savedEnv[name] = Environment.GetEnvironmentVariable(name);
             Environment.SetEnvironmentVariable(name, value);
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace NXLoginCore {
@@ -14,7 +13,6 @@ namespace NXLoginCore {
         ClientConnectionSettings settings;
         PathUtil pathUtil;
         string askPassScript;
-        Dictionary<string, string> savedEnv = new Dictionary<string, string>();
 
         public SSHEnvironment(ClientConnectionSettings settings, string password) {
             this.settings = settings;
@@ -23,15 +21,10 @@ namespace NXLoginCore {
                 askPassScript = Path.GetTempFileName();
                 File.WriteAllText(askPassScript, "#!/bin/sh\nprintf '%s\\n' \"$" + PasswordVariable + "\"\n");
                 System.Diagnostics.Process.Start("chmod", "700 " + askPassScript).WaitForExit();
-                SetEnv(PasswordVariable, password);
-                SetEnv("SSH_ASKPASS", askPassScript);
-                SetEnv("SSH_ASKPASS_REQUIRE", "force");
+                pathUtil.SetEnv(PasswordVariable, password);
+                pathUtil.SetEnv("SSH_ASKPASS", askPassScript);
+                pathUtil.SetEnv("SSH_ASKPASS_REQUIRE", "force");
             }
-        }
-
-        void SetEnv(string name, string value) {
-            savedEnv[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable(name, value);
         }
 
         /// <summary>
@@ -51,11 +44,8 @@ namespace NXLoginCore {
         }
 
         public void Dispose() {
-            foreach(KeyValuePair<string, string> e in savedEnv) {
-                Environment.SetEnvironmentVariable(e.Key, e.Value);
-            }
-            savedEnv.Clear();
             if(askPassScript != null) {
+                pathUtil.SwapEnvVars();
                 File.Delete(askPassScript);
                 askPassScript = null;
             }
