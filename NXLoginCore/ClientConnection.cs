@@ -66,14 +66,18 @@ namespace NXLoginCore {
                 if(settings.XAuthEnabled) {
                     xauthority = String.IsNullOrEmpty(settings.LocalXAuthority)
                         ? Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".Xauthority") : settings.LocalXAuthority;
-                    Process xauth = Start(pathUtil.CygwinBin("xauth.exe"), "-f \"" + xauthority + "\" add :" +
-                        pathUtil.LocalDisplayNum() + " MIT-MAGIC-COOKIE-1 " + NewCookie(), "xauth");
-                    xauth.WaitForExit();
+                    // A running X server keeps the cookie it has; only one started here gets a new one.
+                    if(settings.UseBuiltinX || !String.IsNullOrEmpty(settings.LocalXServerToStart)) {
+                        Process xauth = Start(pathUtil.CygwinBin("xauth.exe"), "-f \"" + xauthority + "\" add :" +
+                            pathUtil.LocalDisplayNum() + " MIT-MAGIC-COOKIE-1 " + NewCookie(), "xauth");
+                        xauth.WaitForExit();
+                    }
                     remoteCookie = NewCookie();
                 }
                 xserver = StartXServer(xauthority);
 
-                nxOptions = "nx/nx," + settings.NxLinkArgs + (remoteCookie == null ? "" : ",cookie=" + remoteCookie);
+                nxOptions = "nx/nx" + (String.IsNullOrEmpty(settings.NxLinkArgs) ? "" : "," + settings.NxLinkArgs) +
+                    (remoteCookie == null ? "" : ",cookie=" + remoteCookie);
                 // The askpass script must outlive ssh's login, so the environment stays for the
                 // whole session.
                 using(SSHEnvironment env = new SSHEnvironment(settings, password)) {
@@ -84,19 +88,19 @@ namespace NXLoginCore {
                     ssh = Start(env.GetSSHBin(), args + " \"" + RemoteCommand(remoteCookie).Replace("\"", "\\\"") + "\"", "ssh",
                         line => { if(line.Contains(AgentWaitingMarker)) StartProxy(xauthority); });
 
+                    // Once the session has started, it is over when ssh or nxproxy ends.
                     DateTime deadline = DateTime.Now.AddSeconds(settings.DisownSessionAfterSeconds);
-                    while(!sessionStarted && !ssh.WaitForExit(200)) {
-                        if(DateTime.Now > deadline) {
+                    while(!ssh.WaitForExit(200) && !(sessionStarted && proxy.HasExited)) {
+                        if(!sessionStarted && DateTime.Now > deadline) {
                             throw new ClientConnectionException("The session did not start within " +
                                 settings.DisownSessionAfterSeconds + " second(s).");
                         }
                     }
-                    ssh.WaitForExit();
                 }
                 if(!sessionStarted) {
                     throw new ClientConnectionException("The connection ended before the session started (ssh exit code " + ssh.ExitCode + ").");
                 }
-                if(ssh.ExitCode != 0) {
+                if(ssh.HasExited && ssh.ExitCode != 0) {
                     throw new ClientConnectionException("The connection ended with ssh exit code " + ssh.ExitCode + ".");
                 }
             } finally {
@@ -116,12 +120,17 @@ namespace NXLoginCore {
         /// </summary>
         string RemoteCommand(string remoteCookie) {
             int n = settings.NxDisplayNum;
-            string cmd = "";
+            // When ssh's input ends (ssh has gone), everything the command started is stopped; a
+            // socket left by a stopped agent must not pass for the new agent's display.
+            string cmd = "exec 3<&0; { cat >/dev/null; kill 0; } <&3 >/dev/null 2>&1 & " +
+                "kill -0 $(cat /tmp/.X" + n + "-lock 2>/dev/null) 2>/dev/null || rm -f /tmp/.X11-unix/X" + n + "; ";
             string auth = "";
             if(remoteCookie != null) {
-                cmd = settings.RemoteXauthCmd + " -f " + settings.RemoteNXAuthority + " add :" + n +
-                    " MIT-MAGIC-COOKIE-1 " + remoteCookie + "; XAUTHORITY=" + settings.RemoteNXAuthority + "; export XAUTHORITY; ";
-                auth = " -auth " + settings.RemoteNXAuthority;
+                // relative to the remote home folder, wherever the session's clients run
+                string authority = (settings.RemoteNXAuthority.StartsWith("/") ? "" : "$HOME/") + settings.RemoteNXAuthority;
+                cmd += settings.RemoteXauthCmd + " -f " + authority + " add :" + n +
+                    " MIT-MAGIC-COOKIE-1 " + remoteCookie + "; XAUTHORITY=" + authority + "; export XAUTHORITY; ";
+                auth = " -auth " + authority;
             }
             return cmd + settings.RemoteNxAgentCmd + " -display " + nxOptions + ":" + n + auth +
                 (settings.Rootless ? " -R" : "") +

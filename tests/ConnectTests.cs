@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using NXLoginCore;
@@ -12,7 +14,9 @@ namespace NXLoginTests {
     /// Real NX sessions with the remote test host (stubs/remote-host).
     /// </summary>
     public class ConnectTests {
-        const string Session = "xdpyinfo | grep 'name of display'";
+        // run outside the home folder, where a relative XAUTHORITY would not be found
+        const string Session = "env -C /tmp xdpyinfo | grep 'name of display'";
+        const string ClosedText = "The connection was closed.";
 
         static string Profile(int display, string extra) {
             return "Name=t\nRemoteHost=nxtest@nxremote\nNxDisplayNum=" + display + "\nRemoteXSessionCmd=" + Session + "\n" + extra;
@@ -34,7 +38,7 @@ namespace NXLoginTests {
         static Action<Form> Closed(string expected, string button) {
             return f => {
                 Assert.IsType<ConnectionClosedForm>(f);
-                Assert.Contains(expected, TestEnv.Get<TextBox>(f, "errorText").Text);
+                Assert.Contains(expected, TestEnv.Get<Label>(f, "messageLabel").Text + " " + TestEnv.Get<TextBox>(f, "errorText").Text);
                 Assert.EndsWith(".trace", TestEnv.Get<Label>(f, "traceLabel").Text);
                 TestEnv.Click(f, button);
             };
@@ -51,7 +55,7 @@ namespace NXLoginTests {
                     TestEnv.Dialogs(() => {
                         TestEnv.Click(form, "Connect");
                         PumpUntil(() => form.Enabled);
-                    }, Closed("", "Reconnect"), Closed("", "Close"));
+                    }, Closed(ClosedText, "Reconnect"), Closed(ClosedText, "Close"));
                     Assert.Equal(new[] { false, true, false, true }, visible);
                 }
                 string trace = Trace(60);
@@ -66,14 +70,15 @@ namespace NXLoginTests {
         public void ConnectWithAProfileFileUsesDirectModeOnAnotherXServer() {
             TestEnv.OnUiThread(() => {
                 string display = Environment.GetEnvironmentVariable("DISPLAY").TrimStart(':');
-                TestEnv.Profiles("direct", Profile(61, "UseBuiltinX=False\nLocalX11DisplayNum=" + display + "\n" +
+                TestEnv.Profiles("direct", Profile(61, "NxLinkArgs=\nUseBuiltinX=False\nLocalX11DisplayNum=" + display + "\n" +
                     "LocalCygwinPrefix=" + Path.Combine(TestEnv.Stubs, "cygwin") + "\n"));
                 DirectConnectionForm form = new DirectConnectionForm(Path.Combine(TestEnv.DataDir, "direct.nxlogin"));
                 TestEnv.Dialogs(() => {
                     form.Show();
                     PumpUntil(() => form.IsDisposed);
-                }, f => Assert.Same(form, f), Closed("", "Close"));
+                }, f => Assert.Same(form, f), Closed(ClosedText, "Close"));
                 string trace = Trace(61);
+                Assert.DoesNotContain("xauth.exe", trace);
                 Assert.DoesNotContain("-L ", trace);
                 Assert.Contains("nxproxy: Info: Connecting to remote host 'nxremote:4061'", trace);
                 Assert.Contains("nxproxy: Info: Forwarding X11 connections to display ':" + display + "'", trace);
@@ -93,7 +98,7 @@ namespace NXLoginTests {
                 bool acquired = true;
                 TestEnv.Dialogs(() => acquired = conn.AcquirePassword(), f => TestEnv.Click(f, "Cancel"));
                 Assert.False(acquired);
-                foreach(string password in new[] { "wrong", "nxpass" }) {
+                Func<string, Exception> connect = password => {
                     conn = new NXConnection(settings, SessionTypes.Default, null);
                     TestEnv.Dialogs(() => acquired = conn.AcquirePassword(), f => {
                         TestEnv.Get<TextBox>(f, "password").Text = password;
@@ -101,15 +106,16 @@ namespace NXLoginTests {
                     });
                     Assert.True(acquired);
                     conn.Connect();
-                }
-                Assert.Contains("Permission denied", File.ReadAllText(conn.TraceFilename + ".0"));
-                Assert.Null(conn.ConnectionError);
+                    return conn.ConnectionError;
+                };
+                Assert.Contains("Permission denied", connect("wrong").Message);
+                Assert.Null(connect("nxpass"));
                 Assert.Contains("ssh: name of display:    :62", Trace(62));
             });
         }
 
         [Fact]
-        public void RefusedHostAndStartupTimeoutEndInAnErrorAndTracesRotate() {
+        public void RefusedHostAndStartupTimeoutEndInAnErrorStopTheRemoteSideAndTracesRotate() {
             ClientConnectionSettings settings = TestEnv.SiteDefaults();
             settings.NxDisplayNum = 63;
             settings.RemoteHost = "nxtest@localhost";
@@ -118,14 +124,45 @@ namespace NXLoginTests {
             Assert.Contains("Connection refused", conn.ConnectionError.Message);
 
             settings.RemoteHost = "nxtest@nxremote";
-            settings.RemoteNxAgentCmd = "sleep 20;";
-            settings.DisownSessionAfterSeconds = 2;
+            settings.RemoteXSessionCmd = Session;
+            settings.DisownSessionAfterSeconds = 3;
+            // nxproxy reaches this silent port instead of the forwarded one; the agent waits on.
+            TcpListener port = new TcpListener(IPAddress.Loopback, 4063);
+            port.Start();
             conn = new NXConnection(settings, SessionTypes.Default, null);
             conn.Connect();
-            Assert.Contains("did not start within 2 second(s)", conn.ConnectionError.Message);
+            port.Stop();
+            Assert.Contains("did not start within 3 second(s)", conn.ConnectionError.Message);
+
+            settings.DisownSessionAfterSeconds = 30;
+            conn = new NXConnection(settings, SessionTypes.Default, null);
             conn.Connect();
+            Assert.Null(conn.ConnectionError);
+            Assert.Contains("ssh: name of display:    :63", Trace(63));
             Assert.Contains("Connection refused", File.ReadAllText(conn.TraceFilename + ".1"));
-            Assert.Contains("sleep 20;", File.ReadAllText(conn.TraceFilename + ".0"));
+            Assert.Contains("ssh: Info: Waiting for connection from", File.ReadAllText(conn.TraceFilename + ".0"));
+        }
+
+        [Fact]
+        public void EndingTheLocalXServerEndsTheSessionOnBothSides() {
+            ClientConnectionSettings settings = TestEnv.SiteDefaults();
+            settings.NxDisplayNum = 64;
+            settings.RemoteHost = "nxtest@nxremote";
+            settings.RemoteXSessionCmd = "sleep 60";
+            DateTime start = DateTime.Now;
+            NXConnection conn = new NXConnection(settings, SessionTypes.Default, () => {
+                Thread.Sleep(2000);
+                TestEnv.StopChildren("Xvfb");
+            });
+            conn.Connect();
+            Assert.Null(conn.ConnectionError);
+            Assert.InRange(DateTime.Now - start, TimeSpan.Zero, TimeSpan.FromSeconds(30));
+
+            settings.RemoteXSessionCmd = Session;
+            conn = new NXConnection(settings, SessionTypes.Default, null);
+            conn.Connect();
+            Assert.Null(conn.ConnectionError);
+            Assert.Contains("ssh: name of display:    :64", Trace(64));
         }
 
         [Fact]
