@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -85,6 +86,19 @@ namespace NXLoginTests {
             Directory.CreateDirectory(DataDir);
             for(int i = 0; i < nameAndText.Length; i += 2) {
                 File.WriteAllText(Path.Combine(DataDir, nameAndText[i] + ".nxlogin"), nameAndText[i + 1]);
+            }
+        }
+
+        /// <summary>
+        /// Stops (SIGTERM) this process's children of the given name, which the program started.
+        /// </summary>
+        public static void StopChildren(string name) {
+            Process pgrep = Process.Start(new ProcessStartInfo("pgrep", "-P " + Process.GetCurrentProcess().Id + " -x " + name) {
+                UseShellExecute = false, RedirectStandardOutput = true });
+            string pids = pgrep.StandardOutput.ReadToEnd().Replace('\n', ' ');
+            pgrep.WaitForExit();
+            if(pids.Trim().Length > 0) {
+                Process.Start("kill", pids).WaitForExit();
             }
         }
 

@@ -36,7 +36,7 @@ namespace NXLoginTests {
             try {
                 Assert.Equal(dialogs.Length == 0, Running(pattern));
             } finally {
-                Process.Start("pkill", "-f \"xterm -T cmd.exe\"").WaitForExit();
+                TestEnv.StopChildren("xterm");
                 Assert.False(Running(pattern, false));
             }
         }
