@@ -66,12 +66,6 @@ namespace NXLoginCore {
                 if(settings.XAuthEnabled) {
                     xauthority = String.IsNullOrEmpty(settings.LocalXAuthority)
                         ? Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".Xauthority") : settings.LocalXAuthority;
-                    // A running X server keeps the cookie it has; only one started here gets a new one.
-                    if(settings.UseBuiltinX || !String.IsNullOrEmpty(settings.LocalXServerToStart)) {
-                        Process xauth = Start(pathUtil.CygwinBin("xauth.exe"), "-f \"" + xauthority + "\" add :" +
-                            pathUtil.LocalDisplayNum() + " MIT-MAGIC-COOKIE-1 " + NewCookie(), "xauth");
-                        xauth.WaitForExit();
-                    }
                     remoteCookie = NewCookie();
                 }
                 xserver = StartXServer(xauthority);
@@ -140,7 +134,19 @@ namespace NXLoginCore {
                 "DISPLAY=:" + n + " " + settings.RemoteXSessionCmd + "; kill $AGENT";
         }
 
+        /// <summary>
+        /// Starts the builtin or the other X server with a new cookie in xauthority (when not
+        /// null); returns null when an X server already runs, which keeps the cookie it has.
+        /// </summary>
         Process StartXServer(string xauthority) {
+            if(!settings.UseBuiltinX && String.IsNullOrEmpty(settings.LocalXServerToStart)) {
+                return null;
+            }
+            if(xauthority != null) {
+                Process xauth = Start(pathUtil.CygwinBin("xauth.exe"), "-f \"" + xauthority + "\" add :" +
+                    pathUtil.LocalDisplayNum() + " MIT-MAGIC-COOKIE-1 " + NewCookie(), "xauth");
+                xauth.WaitForExit();
+            }
             string auth = xauthority == null ? "" : " -auth \"" + xauthority + "\"";
             if(settings.UseBuiltinX) {
                 string fontpath = settings.BuiltinXNoDefaultFontpath ? "" : "catalogue:/etc/X11/fontpath.d,built-ins";
@@ -152,11 +158,8 @@ namespace NXLoginCore {
                     (settings.BuiltinXMultiwindow ? " -multiwindow" : "") +
                     (fontpath.Length > 0 ? " -fp " + fontpath : "") + " " + settings.BuiltinXCommonArgs, "X");
             }
-            if(!String.IsNullOrEmpty(settings.LocalXServerToStart)) {
-                Match m = Regex.Match(settings.LocalXServerToStart.Trim(), "^(\"[^\"]*\"|\\S+)\\s*(.*)$");
-                return Start(m.Groups[1].Value.Trim('"'), m.Groups[2].Value, "X");
-            }
-            return null;
+            Match m = Regex.Match(settings.LocalXServerToStart.Trim(), "^(\"[^\"]*\"|\\S+)\\s*(.*)$");
+            return Start(m.Groups[1].Value.Trim('"'), m.Groups[2].Value, "X");
         }
 
         void StartProxy(string xauthority) {
