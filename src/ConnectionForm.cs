@@ -316,6 +316,7 @@ namespace NXLoginW
 
       //check the result
       DialogResult result = dlg.DialogResult;
+      dlg.Dispose();
 
       //if the user wants to try again, we retry the connection
       if (result == DialogResult.Retry)

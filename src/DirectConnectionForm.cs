@@ -66,6 +66,7 @@ namespace NXLoginW {
             closedForm.ShowDialog();
 
             DialogResult result = closedForm.DialogResult;
+            closedForm.Dispose();
             if(result == DialogResult.Retry) {
                 this.Show();
                 Connect();
