@@ -100,7 +100,7 @@ namespace NXLoginW
       this.newBtn.TabIndex = 5;
       this.newBtn.Text = "&New...";
       this.newBtn.UseVisualStyleBackColor = false;
-      this.newBtn.Click += new System.EventHandler(this.newBtn_Click_1);
+      this.newBtn.Click += new System.EventHandler(this.newBtn_Click);
       // 
       // versionLabel
       // 
@@ -171,7 +171,7 @@ namespace NXLoginW
       // connectionWorker
       // 
       this.connectionWorker.WorkerReportsProgress = true;
-      this.connectionWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorker1_DoWork);
+      this.connectionWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.connectionWorker_DoWork);
       this.connectionWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.connectionWorker_RunWorkerCompleted);
       this.connectionWorker.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.connectionWorker_ProgressChanged);
       // 
@@ -229,7 +229,7 @@ namespace NXLoginW
       this.MaximizeBox = false;
       this.Name = "ConnectionForm";
       this.Text = "NXLogin - Connections";
-      this.Load += new System.EventHandler(this.Form1_Load);
+      this.Load += new System.EventHandler(this.ConnectionForm_Load);
       this.groupBox1.ResumeLayout(false);
       this.groupBox1.PerformLayout();
       this.ResumeLayout(false);

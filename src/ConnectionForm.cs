@@ -43,7 +43,7 @@ namespace NXLoginW
     /// </summary>
     #region Form Events
 
-    private void Form1_Load(object sender, EventArgs e)
+    private void ConnectionForm_Load(object sender, EventArgs e)
     {
       LoadConnections();
       // The combo lists every SessionTypes value; Connect casts SelectedItem straight back to
@@ -166,7 +166,7 @@ namespace NXLoginW
 
     }
 
-    private void newBtn_Click_1(object sender, EventArgs e)
+    private void newBtn_Click(object sender, EventArgs e)
     {
       Trace.WriteLine("NEW button clicked");
       ConnectionSettings dlg = new ConnectionSettings(dataDirectory, null);
@@ -254,17 +254,17 @@ namespace NXLoginW
       this.Enabled = false;
 
       //setup the connection class.
-      NXConnection kid = new NXConnection(settings, (SessionTypes)connectionMode.SelectedItem, new SetupFinished(ConnectionEstablished));
+      NXConnection conn = new NXConnection(settings, (SessionTypes)connectionMode.SelectedItem, new SetupFinished(ConnectionEstablished));
 
       //get the password (and username) from the user
-      bool success = kid.AcquirePassword();
+      bool success = conn.AcquirePassword();
 
       // The form stays disabled from here until RunWorkerCompleted, so a second Connect cannot
       // start while the worker is busy; RunWorkerAsync would throw if it did.
       if (success)
       {
         //we got 'em, now we connect
-        connectionWorker.RunWorkerAsync(kid);
+        connectionWorker.RunWorkerAsync(conn);
 
         //we're starting now, and when the worker completes, we'll unlock the UI again
       }
@@ -278,7 +278,7 @@ namespace NXLoginW
     /// <summary>
     /// Heavy-lifting method for the background thread. Connects, and when the connection dies, finishes disconnecting
     /// </summary>
-    private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
+    private void connectionWorker_DoWork(object sender, DoWorkEventArgs e)
     {
       //grab the argument
       //class is arg -> ret
