@@ -181,7 +181,7 @@ namespace NXLoginW
 			this.okBtn.TabIndex = 2;
 			this.okBtn.Text = "OK";
 			this.okBtn.UseVisualStyleBackColor = true;
-			this.okBtn.Click += new System.EventHandler (this.button1_Click);
+			this.okBtn.Click += new System.EventHandler (this.okBtn_Click);
 			// 
 			// cancelBtn
 			// 
@@ -894,7 +894,7 @@ namespace NXLoginW
 			                "An illegal value was entered:" + Environment.NewLine + e0.Message, "Validation Error");
 		}
 
-		private void button1_Click (object sender, EventArgs e) {
+		private void okBtn_Click (object sender, EventArgs e) {
 
 			// SetIn writes into the same cSettings object that the CSettings property exposes. If
 			// parsing fails partway, the fields before the failure are already changed, so a
@@ -922,7 +922,7 @@ namespace NXLoginW
 			// the original name ends with that 8-character suffix; a shorter name throws here,
 			// outside any try block.
 			bool useAltFilename = originalFilename != null && !originalFilename.Substring (
-				0, originalFilename.Length - ".nxlogin".Length).Equals (cSettings.Name);
+				0, originalFilename.Length - ConnectionForm.DefaultExtension.Length).Equals (cSettings.Name);
 
 			// Renaming never moves or deletes the original file. Saving writes a second file under
 			// the new name, so the user is asked to confirm that a copy will be created.
@@ -938,7 +938,7 @@ namespace NXLoginW
 				// The file name is built straight from the connection name. Characters that are
 				// not valid in a path make Path.Combine or Save throw, and the catch below reports
 				// that as a save error.
-				var filename = Path.Combine (settingsPath, cSettings.Name + ".nxlogin");
+				var filename = Path.Combine (settingsPath, cSettings.Name + ConnectionForm.DefaultExtension);
 				// The overwrite check runs only when the target file differs from the one that was
 				// opened: a new profile or a renamed one. Re-saving a profile under its own name
 				// replaces its file without asking.
