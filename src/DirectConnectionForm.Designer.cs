@@ -45,7 +45,7 @@ namespace NXLoginW {
             this.Name = "DirectConnectionForm";
             this.Text = "NXLogin";
             this.UseWaitCursor = true;
-            this.Load += new System.EventHandler(this.Standby_Load);
+            this.Load += new System.EventHandler(this.DirectConnectionForm_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

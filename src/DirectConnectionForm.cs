@@ -37,7 +37,7 @@ namespace NXLoginW {
             }
         }
 
-        private void Standby_Load(object sender, EventArgs e) {
+        private void DirectConnectionForm_Load(object sender, EventArgs e) {
             Connect();
         }
 
