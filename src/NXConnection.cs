@@ -82,11 +82,11 @@ namespace NXLoginW {
         private void Connect0() {
             ClientConnection client = new ClientConnection(settings, PathUtil.ProgramDirectory(), sessionType, password, false);
             client.SetupFinishedDelegate = setupFinishedDelegate;
-            StreamWriter caughtOutputStream = null;
+            StreamWriter traceWriter = null;
             DateTimeTextWriterTraceListener fileLog = null;
 
             // open trace file
-            string tempFilename = Path.Combine(client.GetLocalNxProxyOptionsPath(), String.Format(TraceFileTemplate, settings.NxDisplayNum));
+            string traceFile = Path.Combine(client.GetLocalNxProxyOptionsPath(), String.Format(TraceFileTemplate, settings.NxDisplayNum));
             // The trace file lives in the proxy options directory, which may not exist yet on
             // first use.
             if(!Directory.Exists(client.GetLocalNxProxyOptionsPath())){
@@ -96,11 +96,11 @@ namespace NXLoginW {
                 // Rotate older logs first (.0 to .1, then current to .0) so the newest previous
                 // trace is not overwritten; rotation failures are ignored so they never block a
                 // connection.
-                if(File.Exists(tempFilename + ".0")) {
-                    File.Copy(tempFilename + ".0", tempFilename + ".1", true);
+                if(File.Exists(traceFile + ".0")) {
+                    File.Copy(traceFile + ".0", traceFile + ".1", true);
                 }
-                if(File.Exists(tempFilename)) {
-                    File.Copy(tempFilename, tempFilename + ".0", true);
+                if(File.Exists(traceFile)) {
+                    File.Copy(traceFile, traceFile + ".0", true);
                 }
             } catch(Exception) {
             }
@@ -108,8 +108,8 @@ namespace NXLoginW {
             try {
                 // Opening fails when another session with the same display number holds this file,
                 // hence the port hint in the message.
-                caughtOutputStream = new StreamWriter(tempFilename);
-                fileLog = new DateTimeTextWriterTraceListener(caughtOutputStream);
+                traceWriter = new StreamWriter(traceFile);
+                fileLog = new DateTimeTextWriterTraceListener(traceWriter);
 
                 // AutoFlush keeps the trace on disk even if the process ends during the session.
                 System.Diagnostics.Trace.AutoFlush = true;
@@ -130,15 +130,15 @@ namespace NXLoginW {
                         // writes would hit a closed writer.
                         System.Diagnostics.Trace.Listeners.Remove(fileLog);
                     }
-                    if(caughtOutputStream != null) {
-                        caughtOutputStream.Close();
+                    if(traceWriter != null) {
+                        traceWriter.Close();
                     }
                 } catch(Exception) {
                 }
 
                 // Set in finally so the outcome form can point at the log whether the run
                 // succeeded or failed.
-                traceFilename = tempFilename;
+                traceFilename = traceFile;
             }
         }
     }
