@@ -42,9 +42,8 @@ namespace NXLoginW {
         }
 
         private void Connect() {
-            NXConnection conn = null;
             ClientConnectionSettings settings = GetSettingsFromFile();
-            conn = new NXConnection(settings, SessionTypes.Direct, ConnectionEstablished);
+            NXConnection conn = new NXConnection(settings, SessionTypes.Direct, ConnectionEstablished);
 
             // A cancelled password prompt closes the form without starting the worker.
             if(!conn.AcquirePassword()) {
