@@ -862,7 +862,6 @@ namespace NXLoginW
 			settings.BuiltinXNoDefaultFontpath = this.builtinXNoDefaultFontpath.Checked;
 			settings.LocalXServerToStart = this.localXServerToStart.Text;
 			settings.XAuthEnabled = this.xAuthEnabled.Checked;
-			settings.LocalXServerToStart = this.localXServerToStart.Text;
 			settings.LocalCygwinPrefix = this.localCygwinPrefix.Text;
 			settings.UseLocalX11HostDisplayNotation = this.useLocalX11HostDisplayNotation.Checked;
 			settings.NoLocalXServerTerminate = this.noLocalXServerTerminate.Checked;
